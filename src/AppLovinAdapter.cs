@@ -1,0 +1,69 @@
+using System.Collections;
+
+public sealed class AppLovinAdapter : AdWrapperBase, IIncentivized, IInterstitial
+{
+    void IInterstitial.show(string placement_alias)
+    {
+    }
+
+    void IInterstitial.cache(string placement_alias)
+    {
+    }
+
+    void IInterstitial.on_pause() { }
+    void IInterstitial.on_unpause() { }
+    void IInterstitial.on_quit() { }
+
+    void IIncentivized.show(string placement_alias)
+    {
+        if(!s_initialized)
+            return;
+
+        Hashtable value_table = new Hashtable();
+        value_table["PLACEMENT_ID"] = placement_alias;
+        value_table["GC_PLATFORM_NAME"] = get_identity();
+        GCAppLovin.show_incentivized(value_table);
+    }
+
+    void IIncentivized.cache(string placement_alias) { }
+    void IIncentivized.on_pause() { }
+    void IIncentivized.on_unpause() { }
+    void IIncentivized.on_quit() { }
+
+    public override string get_identity()
+    {
+        return "AppLovin";
+    }
+    
+    public override void initialize(string callback_handler)
+    {
+        GCAppLovin.set_callback_handler(callback_handler);
+        GCAppLovin.init();
+        GCAppLovin.enable_logging();
+        
+        s_initialized = true;
+    }
+    
+    public override void shutdown()
+    {
+    }
+    
+    public override void enable_test_mode()
+    {
+    }
+    
+    public override void create_platform_banner(Hashtable value_table)
+    {
+    }
+    
+    public override void create_platform_interstitial(Hashtable value_table)
+    {
+    }
+    
+    public override void create_platform_incentivized(Hashtable value_table)
+    {
+        GCAppLovin.create_platform_incentivized(value_table);
+    }
+    
+    private static bool s_initialized = false;
+}
