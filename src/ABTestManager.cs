@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using LeanplumSDK;
-using P31RestKit;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1009,6 +1009,15 @@ public class AdSystemCore : UnityEngine.MonoBehaviour
         }
 
         /// <summary>
+        /// Indicates an incentivized reward is late, so the game may show another message meanwhile.
+        /// </summary>
+        /// <param name = "provider_and_placement">First part of the incentivized ad ID = provider, the last part is the unique incentivized ad ID</param>
+        public void delayedIncentivized(string provider_and_placement)
+        {
+            track_incentivized_metrics(provider_and_placement, "IncentivizedDelayed");
+        }
+
+        /// <summary>
         /// Indicates the user has dismissed the incentivized ad and application focus has been returned to the game. Game may resume.
         /// </summary>
         /// <param name = "provider_and_placement">First part of the incentivized ad ID = provider, the last part is the unique incentivized ad ID</param>

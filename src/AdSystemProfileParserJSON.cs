@@ -41,6 +41,9 @@ public class AdSystemProfileParserJSON
 				case("GlobalLimiter.Interstitial"):
 					profile.m_limiter_interstitial = parse_limiters(profile_entry[entry_name] as ArrayList);
 					break;
+				case("GlobalLimiter.Incentivized"):
+					profile.m_limiter_incentivized = parse_limiters(profile_entry[entry_name] as ArrayList);
+					break;
 				case("GlobalLimiter.OfferWall"):
 					profile.m_limiter_offerwall = parse_limiters(profile_entry[entry_name] as ArrayList);
 					break;

@@ -56,6 +56,10 @@ public class NetworkStateManager : MonoBehaviour
 	}
 
 	private const string MANAGER_OBJECT_NAME = "NetworkStateManager";
+	/// <summary>
+	/// Where the settings name an NTP server, it is used in place of s_ntp_servers.
+	/// </summary>
+	private const string NTP_SERVER_SETTING_KEY = "NtpServer";
 	private const float TEST_INTERVAL = 10;
 	private const float POLL_RATE = 0.5f;
 	private const int TIMEOUT = 3000;
@@ -219,7 +223,9 @@ public class NetworkStateManager : MonoBehaviour
 
 	private static void connect_async(bool is_connect_test = false)
 	{
-		string server = s_ntp_servers[s_current_index];
+		string server = GameSettings.get_string(NTP_SERVER_SETTING_KEY);
+		if (string.IsNullOrEmpty(server))
+			server = s_ntp_servers[s_current_index];
 		try
 		{
 			NetworkObject network_object = new NetworkObject();

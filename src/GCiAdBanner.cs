@@ -1,0 +1,4 @@
+// The iAd banner bridge: with no ad SDK in the build it is the default wrapper.
+public class GCiAdBanner : DefaultBannerWrapper
+{
+}

@@ -1,0 +1,7 @@
+public interface IIAPSale
+{
+	string SaleName { get; }
+	bool should_activate();
+	void activate();
+	void deactivate();
+}

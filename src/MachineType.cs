@@ -1,0 +1,5 @@
+public enum MachineType
+{
+	COIN_DOZER,
+	CHIP_DOZER
+}

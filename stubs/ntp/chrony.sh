@@ -1,0 +1,29 @@
+#!/usr/bin/env bash
+# Starts (start) or stops (stop) the chrony NTP server that the settings' NtpServer points at.
+# start installs chrony when it is missing and starts it when no chronyd runs; stop ends only the
+# chronyd that start began, by its pid.
+set -eu
+here=$(cd "$(dirname "$0")" && pwd)
+run=${NTP_RUN_DIR:-/tmp/game-ntp}
+case "${1:-start}" in
+start)
+	if ! command -v chronyd >/dev/null 2>&1; then
+		apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq chrony >/dev/null
+	fi
+	if pgrep -x chronyd >/dev/null; then
+		exit 0
+	fi
+	mkdir -p "$run"
+	cp "$here/chrony.conf" "$run/chrony.conf"
+	printf 'pidfile %s/chronyd.pid\ndriftfile %s/chrony.drift\n' "$run" "$run" >> "$run/chrony.conf"
+	chronyd -x -u root -f "$run/chrony.conf"
+	for _ in $(seq 50); do [ -s "$run/chronyd.pid" ] && break; sleep 0.1; done
+	cp "$run/chronyd.pid" "$run/started.pid"
+	;;
+stop)
+	if [ -f "$run/started.pid" ]; then
+		kill "$(cat "$run/started.pid")" 2>/dev/null || true
+		rm -f "$run/started.pid"
+	fi
+	;;
+esac
