@@ -11,7 +11,7 @@ using Xunit;
 public static class TestGame
 {
 	public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
-	public static readonly string PacketPath = Path.Combine(DataPath, "server-packets");
+	public static readonly string PacketPath = DataPath + "-server-packets";
 
 	private static Process s_server;
 
