@@ -117,8 +117,7 @@ public class ABTestTests
 	[Fact]
 	public void J13_changed_variables_are_reported_in_chunks_once_metrics_start()
 	{
-		MetricsTests.launch_with_metrics(true, false);
-		TestGame.set_static(typeof(Metrics), "s_instance", null);
+		TestGame.fresh_launch();
 		answer("{}");
 		initialized_manager();
 		Metrics.init("advertiser-1");

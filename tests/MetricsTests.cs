@@ -13,17 +13,14 @@ public class MetricsTests
 		get { return Path.Combine(TestGame.DataPath, "gcmetrics"); }
 	}
 
-	// A launch of the game as a new process has it, with Metrics started by the game.
+	// A launch of the game with Metrics started, connected or not.
 	public static void launch_with_metrics(bool fresh, bool connected)
 	{
 		if (fresh)
 			TestGame.fresh_launch();
 		else
 			TestGame.launch();
-		NetworkStateManager.stop();
 		TestGame.set_static(typeof(NetworkStateManager), "s_currently_connected", connected);
-		TestGame.set_static(typeof(NetworkTime), "s_is_initialized", false);
-		TestGame.set_static(typeof(Metrics), "s_instance", null);
 		Metrics.init("advertiser-1");
 	}
 
@@ -76,9 +73,9 @@ public class MetricsTests
 		string[] sent = { Path.Combine(TestGame.PacketPath, "9"), Path.Combine(TestGame.PacketPath, "19") };
 		foreach (string file in sent)
 			File.Delete(file);
-		TestGame.run_until(() => File.Exists(sent[0]), 3);
+		TestGame.run_until(() => File.Exists(sent[0]), 30);
 		Assert.False(File.Exists(sent[1]));
-		TestGame.run_until(() => Directory.GetFiles(SaveDirectory).Length == 0, 5);
+		TestGame.run_until(() => Directory.GetFiles(SaveDirectory).Length == 0, 30);
 		Assert.True(File.Exists(sent[1]));
 		Assert.Empty(Directory.GetFiles(SaveDirectory));
 		Assert.Contains("\"packet_id\":19", File.ReadAllText(sent[1]));

@@ -8,20 +8,6 @@ public class NetworkTests
 {
 	private const string SAVED_DATE_KEY = "NetworkStateManager::LastNetworkDate";
 
-	// A launch as a new process has it: not yet connected, nothing in progress.
-	private static void launch_offline(bool fresh)
-	{
-		if (fresh)
-			TestGame.fresh_launch();
-		else
-			TestGame.launch();
-		NetworkStateManager.stop();
-		TestGame.set_static(typeof(NetworkStateManager), "s_currently_connected", false);
-		TestGame.set_static(typeof(NetworkStateManager), "s_previously_connected", false);
-		TestGame.set_static(typeof(NetworkStateManager), "s_network_date", new DateTime());
-		TestGame.set_static(typeof(NetworkTime), "s_is_initialized", false);
-	}
-
 	private static void connect()
 	{
 		bool connected = false;
@@ -30,12 +16,14 @@ public class NetworkTests
 		TestGame.run_until(() => connected, 12);
 		NetworkStateManager.OnConnectedEvent -= listener;
 		Assert.True(connected);
+		// The next reachability test starts at once; let it end before asking for the date.
+		System.Threading.Thread.Sleep(100);
 	}
 
 	[Fact]
 	public void J18_connectivity_is_reported_after_the_test_interval_and_checked_on_resume()
 	{
-		launch_offline(true);
+		TestGame.fresh_launch();
 		List<bool> reports = new List<bool>();
 		NetworkStateManager.OnConnectedEvent += reports.Add;
 		TestGame.run_until(() => reports.Count > 0, 9.5f);
@@ -53,7 +41,7 @@ public class NetworkTests
 	[Fact]
 	public void J19_the_network_date_is_the_servers_utc_date_and_is_raised_again_when_busy_or_offline()
 	{
-		launch_offline(true);
+		TestGame.fresh_launch();
 		connect();
 		List<DateTime> dates = new List<DateTime>();
 		NetworkStateManager.on_date_set_event += dates.Add;
@@ -76,7 +64,7 @@ public class NetworkTests
 	[Fact]
 	public void J20_network_time_accepts_only_later_dates_projects_them_and_saves_them()
 	{
-		launch_offline(true);
+		TestGame.fresh_launch();
 		DateTime saved = DateTime.UtcNow.AddDays(1);
 		PlayerPrefs.SetString(SAVED_DATE_KEY, saved.ToBinary().ToString());
 		int successes = 0, failures = 0;
@@ -108,7 +96,7 @@ public class NetworkTests
 		NetworkTime.on_date_query_success_event -= on_success;
 		NetworkTime.on_date_query_fail_event -= on_failure;
 
-		launch_offline(false);
+		TestGame.launch();
 		NetworkTime.initialize();
 		Assert.Equal(saved_on_pause, NetworkTime.LastConfirmedDate);
 	}

@@ -23,9 +23,19 @@ public static class TestGame
 		launch(editor);
 	}
 
-	// The next launch: PlayerPrefs and files of the last one are kept.
+	// The next launch, a new process: PlayerPrefs and files of the last one are kept.
 	public static void launch(bool editor = false)
 	{
+		NetworkStateManager.stop();
+		set_static(typeof(NetworkStateManager), "s_currently_connected", false);
+		set_static(typeof(NetworkStateManager), "s_previously_connected", false);
+		set_static(typeof(NetworkStateManager), "s_network_date", new DateTime());
+		set_static(typeof(NetworkStateManager), "on_date_set_event", null);
+		set_static(typeof(NetworkTime), "s_is_initialized", false);
+		typeof(NetworkTime).GetProperty("IsLoginDateSet").SetValue(null, false);
+		set_static(typeof(Metrics), "s_instance", null);
+		SessionManager.set_start_new_session_on_resume(true);
+
 		Application.isEditor = editor;
 		Application.platform = editor ? RuntimePlatform.LinuxEditor : RuntimePlatform.Android;
 		EngineHost.launch(DataPath, Path.Combine(AppContext.BaseDirectory, "Resources"));
@@ -54,7 +64,7 @@ public static class TestGame
 		for (float elapsed = 0; elapsed < seconds && !done(); elapsed += 0.1f)
 		{
 			EngineHost.step(0.1f);
-			System.Threading.Thread.Sleep(5);
+			System.Threading.Thread.Sleep(10);
 		}
 	}
 

@@ -10,7 +10,7 @@ start)
 	if ! command -v chronyd >/dev/null 2>&1; then
 		apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq chrony >/dev/null
 	fi
-	if pgrep -x chronyd >/dev/null; then
+	if pgrep -x chronyd -r D,R,S >/dev/null; then
 		exit 0
 	fi
 	mkdir -p "$run"
