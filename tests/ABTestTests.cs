@@ -121,22 +121,15 @@ public class ABTestTests
 		answer("{}");
 		initialized_manager();
 		Metrics.init("advertiser-1");
-		EngineHost.pause(true);
 
 		List<string> names = new List<string>();
-		foreach (string file in Directory.GetFiles(Path.Combine(TestGame.DataPath, "gcmetrics")))
+		foreach (KeyValuePair<string, string> tracked in TestGame.tracked_events())
 		{
-			using (JsonDocument packet = JsonDocument.Parse(File.ReadAllText(file)))
-			{
-				foreach (JsonElement tracked in packet.RootElement.GetProperty("events_block").EnumerateArray())
-				{
-					if (tracked.GetProperty("name").GetString() != "ABTest:Variables")
-						continue;
-					string chunk = tracked.GetProperty("event_data").GetProperty("Variables").GetString();
-					Assert.True(chunk.Length < 1400);
-					names.AddRange(JsonDocument.Parse(chunk).RootElement.EnumerateObject().Select(x => x.Name));
-				}
-			}
+			if (tracked.Key != "ABTest:Variables")
+				continue;
+			string chunk = JsonDocument.Parse(tracked.Value).RootElement.GetProperty("Variables").GetString();
+			Assert.True(chunk.Length < 1400);
+			names.AddRange(JsonDocument.Parse(chunk).RootElement.EnumerateObject().Select(x => x.Name));
 		}
 		Assert.Equal(ABTestManager.get_all_ab_variable_data().Select(x => x.LeanplumName).OrderBy(x => x), names.Distinct().OrderBy(x => x));
 	}

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -30,11 +32,24 @@ public static class TestGame
 		set_static(typeof(NetworkStateManager), "s_currently_connected", false);
 		set_static(typeof(NetworkStateManager), "s_previously_connected", false);
 		set_static(typeof(NetworkStateManager), "s_network_date", new DateTime());
-		set_static(typeof(NetworkStateManager), "on_date_set_event", null);
 		set_static(typeof(NetworkTime), "s_is_initialized", false);
 		typeof(NetworkTime).GetProperty("IsLoginDateSet").SetValue(null, false);
 		set_static(typeof(Metrics), "s_instance", null);
+		set_static(typeof(AdSystemConfig), "s_instance", null);
+		set_static(typeof(AdSystemCore), "s_interstitial_mediation", null);
+		set_static(typeof(AdSystemCore), "s_incentivized_mediation", null);
+		typeof(AdSystemCore).GetProperty("QuitOnInterstitial", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		set_static(typeof(TapjoyPlugin), "s_points", 0);
 		SessionManager.set_start_new_session_on_resume(true);
+		foreach (Type type in new[] { typeof(NetworkStateManager), typeof(NetworkTime), typeof(Metrics), typeof(AdSystemCore), typeof(InternalBanner),
+			typeof(ABTestManager), typeof(IAPOffer), typeof(TapjoyPlugin), typeof(GoogleIABManager), typeof(LeanplumSDK.Leanplum) })
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+					field.SetValue(null, null);
+			}
+		}
 
 		Application.isEditor = editor;
 		Application.platform = editor ? RuntimePlatform.LinuxEditor : RuntimePlatform.Android;
@@ -57,6 +72,26 @@ public static class TestGame
 			Console.SetOut(console);
 		}
 		return output.ToString();
+	}
+
+	// The names and data of the events tracked so far, as a pause writes them to disk.
+	public static List<KeyValuePair<string, string>> tracked_events()
+	{
+		EngineHost.pause(true);
+		List<KeyValuePair<string, string>> events = new List<KeyValuePair<string, string>>();
+		foreach (string file in Directory.GetFiles(Path.Combine(DataPath, "gcmetrics")))
+		{
+			using (JsonDocument packet = JsonDocument.Parse(File.ReadAllText(file)))
+			{
+				foreach (JsonElement tracked in packet.RootElement.GetProperty("events_block").EnumerateArray())
+				{
+					JsonElement data;
+					tracked.TryGetProperty("event_data", out data);
+					events.Add(new KeyValuePair<string, string>(tracked.GetProperty("name").GetString(), data.ValueKind == JsonValueKind.Object ? data.GetRawText() : null));
+				}
+			}
+		}
+		return events;
 	}
 
 	public static void run_until(Func<bool> done, float seconds)

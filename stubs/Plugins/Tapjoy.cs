@@ -55,9 +55,9 @@ public static class TapjoyPlugin
 			viewClosed(TapjoyViewType.OFFERWALL);
 	}
 
-	public static void AppPause() { }
+	public static void AppPause() { Debug.Log("[Tapjoy] app paused"); }
 
-	public static void AppResume() { }
+	public static void AppResume() { Debug.Log("[Tapjoy] app resumed"); }
 
 	public static void ActionComplete(string action_id)
 	{
