@@ -14,7 +14,7 @@ public class MetricsTests
 	}
 
 	// A launch of the game with Metrics started, connected or not.
-	public static void launch_with_metrics(bool fresh, bool connected)
+	private static void launch_with_metrics(bool fresh, bool connected)
 	{
 		if (fresh)
 			TestGame.fresh_launch();

@@ -75,9 +75,11 @@ public static class GoogleIAB
 	}
 }
 
-// The plugin's callbacks, raised as the billing service answers.
+// The plugin's callbacks. As the plugin's do, they arrive on the next frame.
 public static class GoogleIABManager
 {
+	private const string CALLBACK_OBJECT_NAME = "GoogleIABManager";
+
 	public static event Action billingSupportedEvent;
 	public static event Action<string> billingNotSupportedEvent;
 	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
@@ -87,10 +89,32 @@ public static class GoogleIABManager
 	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static event Action<string> consumePurchaseFailedEvent;
 
-	public static void billingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
-	public static void queryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus); }
-	public static void purchaseSucceeded(GooglePurchase purchase) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase); }
-	public static void purchaseFailed(string error) { Debug.Log("[GoogleIAB] " + error); if (purchaseFailedEvent != null) purchaseFailedEvent(error); }
-	public static void consumePurchaseSucceeded(GooglePurchase purchase) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(purchase); }
-	public static void consumePurchaseFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }
+	public static void billingSupported() { post(() => billingSupportedEvent); }
+	public static void queryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { post(() => queryInventorySucceededEvent, purchases, skus); }
+	public static void purchaseSucceeded(GooglePurchase purchase) { post(() => purchaseSucceededEvent, purchase); }
+	public static void purchaseFailed(string error) { post(() => purchaseFailedEvent, error); }
+	public static void consumePurchaseSucceeded(GooglePurchase purchase) { post(() => consumePurchaseSucceededEvent, purchase); }
+	public static void consumePurchaseFailed(string error) { post(() => consumePurchaseFailedEvent, error); }
+
+	private static void post(Func<Delegate> handlers, params object[] args)
+	{
+		GameObject callback_object = GameObject.Find(CALLBACK_OBJECT_NAME) ?? new GameObject(CALLBACK_OBJECT_NAME);
+		GoogleIABCallbacks callbacks = callback_object.GetComponent<GoogleIABCallbacks>() ?? callback_object.AddComponent<GoogleIABCallbacks>();
+		callbacks.m_pending.Enqueue(() =>
+		{
+			if (handlers() != null)
+				handlers().DynamicInvoke(args);
+		});
+	}
+}
+
+internal class GoogleIABCallbacks : MonoBehaviour
+{
+	internal Queue<Action> m_pending = new Queue<Action>();
+
+	private void Update()
+	{
+		for (int count = m_pending.Count; count > 0; --count)
+			m_pending.Dequeue()();
+	}
 }
