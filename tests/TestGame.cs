@@ -41,6 +41,7 @@ public static class TestGame
 		typeof(AdSystemCore).GetProperty("QuitOnInterstitial", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		set_static(typeof(TapjoyPlugin), "s_points", 0);
 		SessionManager.set_start_new_session_on_resume(true);
+		LeanplumSDK.Leanplum.VariablesFile = null;
 		foreach (Type type in new[] { typeof(NetworkStateManager), typeof(NetworkTime), typeof(Metrics), typeof(AdSystemCore), typeof(InternalBanner),
 			typeof(ABTestManager), typeof(IAPOffer), typeof(TapjoyPlugin), typeof(GoogleIABManager), typeof(LeanplumSDK.Leanplum) })
 		{

@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -39,12 +40,20 @@ namespace UnityEngine
 			{
 				if (behaviour.m_destroyed)
 					continue;
-				if (!behaviour.m_started)
+				// As in Unity, an exception is logged and the frame goes on.
+				try
 				{
-					behaviour.m_started = true;
-					behaviour.invoke("Start", null, false);
+					if (!behaviour.m_started)
+					{
+						behaviour.m_started = true;
+						behaviour.invoke("Start", null, false);
+					}
+					behaviour.invoke("Update", null, false);
 				}
-				behaviour.invoke("Update", null, false);
+				catch (TargetInvocationException e)
+				{
+					Debug.LogError(e.InnerException);
+				}
 			}
 
 			foreach (MonoBehaviour behaviour in live_behaviours())
