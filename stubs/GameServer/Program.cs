@@ -8,7 +8,6 @@
  * Usage: GameServer --port 8642 --dir <packet folder>
  */
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
