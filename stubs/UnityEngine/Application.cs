@@ -63,11 +63,6 @@ namespace UnityEngine
 			Console.WriteLine(message);
 		}
 
-		public static void LogWarning(object message)
-		{
-			Console.WriteLine("Warning: " + message);
-		}
-
 		public static void LogError(object message)
 		{
 			Console.Error.WriteLine("Error: " + message);
@@ -99,11 +94,6 @@ namespace UnityEngine
 		public static bool HasKey(string key)
 		{
 			return key != null && s_values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			s_values.Remove(key);
 		}
 
 		public static void SetInt(string key, int value) { s_values[key] = JsonSerializer.SerializeToElement(value); }

@@ -47,9 +47,9 @@ namespace UnityEngine
 		public static int Max(int a, int b) { return Math.Max(a, b); }
 	}
 
+	// Named by the scripts' using alias.
 	public static class Random
 	{
-		public static int Range(int min, int max) { return new System.Random().Next(min, max); }
 	}
 
 	public static class Screen
