@@ -69,10 +69,18 @@ namespace UnityEngine
 		}
 	}
 
-	// Kept in memory, written to a file in persistentDataPath on Save and on quit.
+	// Kept in memory, written to a file in persistentDataPath on Save and on quit. A key holds one
+	// type; read as another, it gives the default, as in Unity.
 	public static class PlayerPrefs
 	{
-		private static Dictionary<string, JsonElement> s_values = new Dictionary<string, JsonElement>();
+		private class Values
+		{
+			public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
+			public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
+			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
+		}
+
+		private static Values s_values = new Values();
 
 		private static string FilePath
 		{
@@ -81,9 +89,7 @@ namespace UnityEngine
 
 		internal static void load()
 		{
-			s_values = File.Exists(FilePath)
-				? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
-				: new Dictionary<string, JsonElement>();
+			s_values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Values>(File.ReadAllText(FilePath)) : new Values();
 		}
 
 		public static void Save()
@@ -93,28 +99,29 @@ namespace UnityEngine
 
 		public static bool HasKey(string key)
 		{
-			return key != null && s_values.ContainsKey(key);
+			return key != null && (s_values.Ints.ContainsKey(key) || s_values.Floats.ContainsKey(key) || s_values.Strings.ContainsKey(key));
 		}
 
-		public static void SetInt(string key, int value) { s_values[key] = JsonSerializer.SerializeToElement(value); }
-		public static void SetFloat(string key, float value) { s_values[key] = JsonSerializer.SerializeToElement(value.ToString("R")); }
-		public static void SetString(string key, string value) { s_values[key] = JsonSerializer.SerializeToElement(value); }
+		public static void SetInt(string key, int value) { set(s_values.Ints, key, value); }
+		public static void SetFloat(string key, float value) { set(s_values.Floats, key, value); }
+		public static void SetString(string key, string value) { set(s_values.Strings, key, value); }
 
-		public static int GetInt(string key, int default_value = 0)
+		public static int GetInt(string key, int default_value = 0) { return get(s_values.Ints, key, default_value); }
+		public static float GetFloat(string key, float default_value = 0) { return get(s_values.Floats, key, default_value); }
+		public static string GetString(string key, string default_value = "") { return get(s_values.Strings, key, default_value); }
+
+		private static void set<T>(Dictionary<string, T> values, string key, T value)
 		{
-			JsonElement value;
-			return HasKey(key) && (value = s_values[key]).ValueKind == JsonValueKind.Number ? value.GetInt32() : default_value;
+			s_values.Ints.Remove(key);
+			s_values.Floats.Remove(key);
+			s_values.Strings.Remove(key);
+			values[key] = value;
 		}
 
-		public static float GetFloat(string key, float default_value = 0)
+		private static T get<T>(Dictionary<string, T> values, string key, T default_value)
 		{
-			float result;
-			return HasKey(key) && float.TryParse(s_values[key].ToString(), out result) && s_values[key].ValueKind == JsonValueKind.String ? result : default_value;
-		}
-
-		public static string GetString(string key, string default_value = "")
-		{
-			return HasKey(key) && s_values[key].ValueKind == JsonValueKind.String ? s_values[key].GetString() : default_value;
+			T value;
+			return key != null && values.TryGetValue(key, out value) ? value : default_value;
 		}
 	}
 

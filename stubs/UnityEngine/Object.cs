@@ -41,18 +41,9 @@ namespace UnityEngine
 			if (original == null)
 				throw new ArgumentException("The Object you want to instantiate is null.");
 
-			GameObject source = original as GameObject;
-			if (source == null)
-			{
-				Object copy = (Object)original.MemberwiseClone();
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
-
-			GameObject clone = new GameObject(source.name + "(Clone)");
-			foreach (Component component in source.m_components)
-				clone.AddComponent(component.GetType());
-			return clone;
+			Object copy = (Object)original.MemberwiseClone();
+			copy.name = original.name + "(Clone)";
+			return copy;
 		}
 
 		public static void Destroy(Object obj)
