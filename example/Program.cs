@@ -31,7 +31,8 @@ public static class Program
 		NetworkTime.on_date_query_success_event += date => Debug.Log("[game] network date confirmed: " + date.ToString("u"));
 		ads.OnInterstitialFailedEvent += () => Debug.Log("[game] interstitial failed to load");
 		ads.OnInterstitialDismissedEvent += () => Debug.Log("[game] interstitial dismissed");
-		iap.Platform.on_purchase_failed_event += reason => Debug.Log("[game] purchase failed: " + reason);
+		if (iap.Platform != null)
+			iap.Platform.on_purchase_failed_event += reason => Debug.Log("[game] purchase failed: " + reason);
 
 		ads.request_profile("Default");
 		Debug.Log("[game] banner enabled: " + ads.enable_banner("main_banner", AdSystemBannerPosition.Bottom));
@@ -51,7 +52,7 @@ public static class Program
 			if (!bought && Time.time >= 5)
 			{
 				bought = true;
-				Debug.Log("[game] buy PrimaryCurrencyTier1: " + iap.purchase_offer("PrimaryCurrencyTier1").Status);
+				Debug.Log("[game] buy PrimaryCurrencyTier1: " + (iap.Platform == null ? "no store" : iap.purchase_offer("PrimaryCurrencyTier1").Status.ToString()));
 			}
 			if (!paused && Time.time >= 10)
 			{

@@ -392,7 +392,7 @@ public class GCMetricsAdapter : MetricsAdapterBase
 	private void write_json_packet_to_disk(IdJsonPair packet)
 	{
 		//remove old files if necessary
-		int max_delete = m_packet_ids_on_disk.Count - MAX_PACKETS_ON_DISK - 1;
+		int max_delete = m_packet_ids_on_disk.Count - MAX_PACKETS_ON_DISK + 1;
 		for(int i=0;i<max_delete;i++)
 		{
 			try

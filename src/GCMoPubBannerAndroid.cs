@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 public class GCMoPubBannerAndroid
@@ -21,7 +20,7 @@ public class GCMoPubBannerAndroid
 	{
 		plugin_instance().Call("set_callback_object", target);
 	}
-	
+
 	public static void init(string appId)
 	{
 		plugin_instance().Call("init_banner", appId);

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 // A call to the game's server: posts its table as JSON and hands the decoded answer to
 // process_server_response on the main thread. A call that fails gets a table with an error
-// string and an int error code.
+// string and an int error code; one that gets no readable answer has the server-error code, to be retried.
 public abstract class GCServerCall
 {
 	public const string DATA_KEY = "data";
@@ -87,7 +87,7 @@ public abstract class GCServerCall
 		{
 			response = new Hashtable();
 			response[ERROR_STR_KEY] = request.Exception != null ? request.Exception.GetBaseException().Message : "Unreadable answer";
-			response[ERROR_CODE] = -1;
+			response[ERROR_CODE] = (int)GCMetricsServerCall.ServerErrorCodes.ServerError;
 		}
 		else if (response.ContainsKey(ERROR_CODE))
 		{

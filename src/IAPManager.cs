@@ -67,13 +67,14 @@ public class IAPManager : MonoBehaviour
 		return m_offers.Find(x => x.Name == name);
 	}
 
-	// Buys the named offer through the store's billing; null where there is none on this platform.
+	// Buys the named offer through the store's billing; null where there is none on this platform or no offer has that name.
 	public ITransactionInfo purchase_offer(string name, Dictionary<string, string> extra_metrics = null)
 	{
-		if (Platform == null)
+		IAPOffer offer = get_offer_by_name(name);
+		if (Platform == null || offer == null)
 			return null;
 
-		return Platform.make_purchase(get_offer_by_name(name), extra_metrics);
+		return Platform.make_purchase(offer, extra_metrics);
 	}
 
 	private void set_made_purchase_ever_true_receiver()

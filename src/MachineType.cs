@@ -1,5 +1,4 @@
 public enum MachineType
 {
-	COIN_DOZER,
-	CHIP_DOZER
+	COIN_DOZER
 }

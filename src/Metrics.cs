@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 
 // The game's metrics: every tracked event goes to the metrics adapter.
 public class Metrics
@@ -77,9 +76,6 @@ public class Metrics
 
 	public static string object_to_formatted_json_string(object value, string indent)
 	{
-		if (string.IsNullOrEmpty(indent))
-			return JSONUtility.encode_json(value);
-
-		return JsonSerializer.Serialize(value, new JsonSerializerOptions { WriteIndented = true, IndentSize = indent.Length, IndentCharacter = indent[0] });
+		return JSONUtility.encode_json(value);
 	}
 }

@@ -6,6 +6,7 @@
  * on_date_set_event. All state is static and shared by the reachability test and the date query,
  * and s_in_progress lets only one of them run at a time until stop() clears it. A failing server
  * is replaced by the next in the list until every server has failed once.
+ * The settings' NtpServer, where named, is used in place of the list.
  */
 using UnityEngine;
 

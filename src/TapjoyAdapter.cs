@@ -359,6 +359,7 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized
 		if (m_ad_system_object != null)
 		{
 			m_ad_system_object.SendMessage("rewardGranted", MiniJsonExtensions.to_json(data_dict));
+			m_ad_system_object.SendMessage("rewardedIncentivized", MiniJsonExtensions.to_json(data_dict));
 		}
 
 		Metrics.track_event(new MetricEventData("TapjoyTimeToReward", "Monetization", "Incentivized", null, m_heartbeat_elapsed));

@@ -80,7 +80,7 @@ public class ABTestTests
 	{
 		ABVariableArrayFloat test_floats = s_test_floats; // defined before the service answers, as the game's are
 		TestGame.fresh_launch();
-		answer("{\"DozerDollarStartingAmount\": -3, \"DozerDollarCoinCooldownAmount\": 9, \"TestFloats\": \"1.5,x,2\"," +
+		answer("{\"DozerDollarEarnedMultiplier\": \"lots\", \"CoinWeights\": {\"Blue\": {\"Max\": 80}}, \"DozerDollarStartingAmount\": -3, \"DozerDollarCoinCooldownAmount\": 9, \"TestFloats\": \"1.5,x,2\"," +
 			" \"Shop\": {\"PrimaryCurrency\": {\"Tier1\": {\"Value\": 75}}}, \"CoinShopFTUEEnabled\": true}");
 		int changes = 0;
 		Action on_change = () => changes++;
@@ -94,6 +94,8 @@ public class ABTestTests
 		Assert.Equal(new[] { 1.5f, 0f, 2f }, test_floats.Value);
 		Assert.Equal(75, ABVariables.get_shop_value_int(ABVariables.PRIMARY_CURRENCY_KEY, ABVariables.TIER_1_KEY, ABVariables.VALUE_KEY));
 		Assert.Equal(300, ABVariables.get_shop_value_int(ABVariables.PRIMARY_CURRENCY_KEY, ABVariables.TIER_2_KEY, ABVariables.VALUE_KEY));
+		Assert.Equal(80, ABVariables.get_coin_weights_value((int)MachineType.COIN_DOZER, "Blue", ABVariables.MAX_KEY));
+		Assert.Equal(500, ABVariables.get_coin_weights_value((int)MachineType.COIN_DOZER, "Red", ABVariables.MAX_KEY));
 		Assert.True(ABVariables.get_bool("CoinShopFTUEEnabled"));
 		Assert.IsType<ABVariableBool>(ABVariables.find("CoinShopFTUEEnabled"));
 		Assert.Equal(0, ABVariables.get_int("NoSuchVariable"));

@@ -71,6 +71,7 @@ public class IAPTests
 		Assert.True(platform.Initialized);
 		Assert.True(platform.ReadyForPurchases);
 
+		Assert.Null(IAPManager.Instance.purchase_offer("PrimaryCurrencyTierOne"));
 		ITransactionInfo transaction = IAPManager.Instance.purchase_offer("PrimaryCurrencyTier1");
 		Assert.Equal(TransactionResult.Ongoing, transaction.Status);
 		EngineHost.step(0.1f);

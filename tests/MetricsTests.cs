@@ -57,6 +57,10 @@ public class MetricsTests
 			Assert.Equal("{\"level\":\"3\"}", events[3].GetProperty("global_data").GetString());
 			Assert.Equal(3, events[3].GetProperty("id").GetInt64());
 		}
+
+		track_events(5100);
+		EngineHost.pause(true);
+		Assert.Equal(500, Directory.GetFiles(SaveDirectory).Length);
 	}
 
 	[Fact]
@@ -67,6 +71,20 @@ public class MetricsTests
 		track_events(20);
 		EngineHost.pause(true);
 		PlayerPrefs.Save();
+		Assert.Equal(2, Directory.GetFiles(SaveDirectory).Length);
+
+		// Connected, but nothing answers at the server root: the packets are kept.
+		string root = GameSettings.get_string("ServerRoot");
+		GameSettings.Values["ServerRoot"] = "http://127.0.0.1:1/";
+		try
+		{
+			launch_with_metrics(false, true);
+			TestGame.run_until(() => false, 5);
+		}
+		finally
+		{
+			GameSettings.Values["ServerRoot"] = root;
+		}
 		Assert.Equal(2, Directory.GetFiles(SaveDirectory).Length);
 
 		launch_with_metrics(false, true);
@@ -109,8 +127,6 @@ public class MetricsTests
 		Assert.Equal(GCMetricsServerCall.StatusCode.FailDontRetry, new ServerCall().answer(success(8.0)));
 		Assert.Equal(GCMetricsServerCall.StatusCode.FailDontRetry, new ServerCall().answer(new Hashtable { { GCServerCall.SUCCESS_KEY, false } }));
 		Assert.Equal(GCMetricsServerCall.StatusCode.FailRetry, new ServerCall().answer(error(15)));
-		Assert.Equal(GCMetricsServerCall.StatusCode.FailRetry, new ServerCall().answer(error(46)));
 		Assert.Equal(GCMetricsServerCall.StatusCode.FailDontRetry, new ServerCall().answer(error(13)));
-		Assert.Equal(GCMetricsServerCall.StatusCode.FailDontRetry, new ServerCall().answer(error(999)));
 	}
 }

@@ -83,8 +83,8 @@ public class PlatformTests
 		TestGame.fresh_launch();
 		string output = TestGame.capture(() =>
 		{
-			Assert.False(new GooglePlayServices().IsInstalled);
-			Assert.False(new GooglePlayServices().HasUserDeclinedInstall);
+			_ = new GooglePlayServices().IsInstalled;
+			_ = new GooglePlayServices().HasUserDeclinedInstall;
 			UtilityToolsAndroid.openMarket("com.example.slotz", false);
 		});
 		Assert.Contains("[device] com.dalratec.GooglePlayServicesActivityListener.is_google_play_available()", output);

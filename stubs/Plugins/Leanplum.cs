@@ -2,8 +2,9 @@
  * Stand-in for the remote testing service's SDK (Leanplum), a small working replacement. The
  * service's answer is a JSON file of variable values named by Leanplum.VariablesFile (the host's
  * choice; none means no remote values). Start and ForceContentUpdate read it on the next frame, as
- * an answer from the network would come: each value is converted to its variable's type and set,
- * ValueChanged is raised for each variable that changed, then VariablesChanged,
+ * an answer from the network would come: each value is converted to its variable's type and set
+ * (a dictionary's keys are merged into its default; a value that can't be converted is logged and
+ * its variable kept), ValueChanged is raised for each variable that changed, then VariablesChanged,
  * VariablesChangedAndNoDownloadsPending and Started(true). The user id, attributes, states and
  * purchases it is given are kept for the session and printed.
  */
@@ -50,8 +51,6 @@ namespace LeanplumSDK
 	{
 		internal static Dictionary<string, Var> s_variables = new Dictionary<string, Var>();
 
-		public string Name { get; protected set; }
-
 		public static Var<T> Define<T>(string name, T default_value)
 		{
 			Var<T> variable = new Var<T>(name, default_value);
@@ -68,27 +67,40 @@ namespace LeanplumSDK
 
 		public T Value { get; private set; }
 
+		private readonly T m_default_value;
+
 		internal Var(string name, T default_value)
 		{
-			Name = name;
-			Value = default_value;
+			Value = m_default_value = default_value;
 		}
 
 		internal override void apply(JsonElement remote)
 		{
 			object value;
 			if (typeof(T) == typeof(Dictionary<string, object>))
-				value = read(remote);
+				value = merge(m_default_value as Dictionary<string, object>, remote);
 			else if (typeof(T) == typeof(string))
 				value = remote.ValueKind == JsonValueKind.String ? remote.GetString() : remote.GetRawText();
 			else
 				value = Convert.ChangeType(read(remote), typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 
-			// A remote dictionary always replaces the value.
+			// A remote dictionary always counts as a change.
 			bool changed = value is IDictionary<string, object> || !Equals(Value, value);
 			Value = (T)value;
 			if (changed && ValueChanged != null)
 				ValueChanged();
+		}
+
+		private static Dictionary<string, object> merge(Dictionary<string, object> into, JsonElement remote)
+		{
+			Dictionary<string, object> merged = new Dictionary<string, object>(into);
+			foreach (JsonProperty pair in remote.EnumerateObject())
+			{
+				object current;
+				merged.TryGetValue(pair.Name, out current);
+				merged[pair.Name] = current is Dictionary<string, object> && pair.Value.ValueKind == JsonValueKind.Object ? merge((Dictionary<string, object>)current, pair.Value) : read(pair.Value);
+			}
+			return merged;
 		}
 
 		private static object read(JsonElement element)
@@ -189,8 +201,15 @@ namespace LeanplumSDK
 					foreach (JsonProperty value in answer.RootElement.EnumerateObject())
 					{
 						Var variable;
-						if (Var.s_variables.TryGetValue(value.Name, out variable))
-							variable.apply(value.Value);
+						try
+						{
+							if (Var.s_variables.TryGetValue(value.Name, out variable))
+								variable.apply(value.Value);
+						}
+						catch (SystemException e)
+						{
+							Debug.LogError("[Leanplum] " + value.Name + " keeps its value: " + e.Message);
+						}
 					}
 				}
 			}

@@ -21,17 +21,6 @@ namespace UnityEngine
 			log(method_name, args);
 		}
 
-		public T Call<T>(string method_name, params object[] args)
-		{
-			log(method_name, args);
-			return answer<T>();
-		}
-
-		public void CallStatic(string method_name, params object[] args)
-		{
-			log(method_name, args);
-		}
-
 		public T CallStatic<T>(string method_name, params object[] args)
 		{
 			log(method_name, args);

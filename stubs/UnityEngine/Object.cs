@@ -78,11 +78,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
-		}
 	}
 
 	public enum SendMessageOptions
@@ -96,19 +91,10 @@ namespace UnityEngine
 		internal static List<GameObject> s_live = new List<GameObject>();
 		internal List<Component> m_components = new List<Component>();
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			this.name = name;
 			s_live.Add(this);
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public static GameObject Find(string name)
@@ -223,11 +209,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
-		}
-
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -26,14 +26,6 @@ namespace UnityEngine
 		public float width;
 		public float height;
 
-		public Rect(float x, float y, float width, float height)
-		{
-			this.x = x;
-			this.y = y;
-			this.width = width;
-			this.height = height;
-		}
-
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= Math.Min(x, x + width) && point.x < Math.Max(x, x + width)
