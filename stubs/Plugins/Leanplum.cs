@@ -58,7 +58,7 @@ namespace LeanplumSDK
 			return variable;
 		}
 
-		internal abstract void apply(JsonElement remote);
+		internal abstract void apply(string name, JsonElement remote);
 	}
 
 	public class Var<T> : Var
@@ -74,15 +74,23 @@ namespace LeanplumSDK
 			Value = m_default_value = default_value;
 		}
 
-		internal override void apply(JsonElement remote)
+		internal override void apply(string name, JsonElement remote)
 		{
 			object value;
-			if (typeof(T) == typeof(Dictionary<string, object>))
-				value = merge(m_default_value as Dictionary<string, object>, remote);
-			else if (typeof(T) == typeof(string))
-				value = remote.ValueKind == JsonValueKind.String ? remote.GetString() : remote.GetRawText();
-			else
-				value = Convert.ChangeType(read(remote), typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+			try
+			{
+				if (typeof(T) == typeof(Dictionary<string, object>))
+					value = merge(m_default_value as Dictionary<string, object>, remote);
+				else if (typeof(T) == typeof(string))
+					value = remote.ValueKind == JsonValueKind.String ? remote.GetString() : remote.GetRawText();
+				else
+					value = Convert.ChangeType(read(remote), typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+			}
+			catch (SystemException e)
+			{
+				Debug.LogError("[Leanplum] " + name + " keeps its value: " + e.Message);
+				return;
+			}
 
 			// A remote dictionary always counts as a change.
 			bool changed = value is IDictionary<string, object> || !Equals(Value, value);
@@ -201,15 +209,8 @@ namespace LeanplumSDK
 					foreach (JsonProperty value in answer.RootElement.EnumerateObject())
 					{
 						Var variable;
-						try
-						{
-							if (Var.s_variables.TryGetValue(value.Name, out variable))
-								variable.apply(value.Value);
-						}
-						catch (SystemException e)
-						{
-							Debug.LogError("[Leanplum] " + value.Name + " keeps its value: " + e.Message);
-						}
+						if (Var.s_variables.TryGetValue(value.Name, out variable))
+							variable.apply(value.Name, value.Value);
 					}
 				}
 			}
