@@ -226,15 +226,15 @@ public class ABTestManager : Singleton<ABTestManager>
 		// For example "a,,b" adds a and b because empty entries are skipped; entries are not
 		// trimmed, so " b" keeps its leading space and will not match "b".
 		string disabled_event_names_str = ABVariables.LEANPLUM_DISABLED_EVENTS.Value;
+		m_disabled_event_names.Clear();
 		if (!string.IsNullOrEmpty(disabled_event_names_str))
 		{
 			foreach (string event_name in disabled_event_names_str.Split(','))
 			{
 				if (!string.IsNullOrEmpty(event_name))
 				{
-					// Names are only added here and nothing in this class removes them, so a name
-					// dropped from a later remote value stays disabled for this manager's
-					// lifetime; the set absorbs duplicates.
+					// The set is refilled from each settled value, so a name dropped from a later
+					// remote value is enabled again; the set absorbs duplicates.
 					m_disabled_event_names.Add(event_name);
 				}
 			}
@@ -244,7 +244,9 @@ public class ABTestManager : Singleton<ABTestManager>
 	// -------------------------------------------------------
 	private void on_variables_changed_listener()
     {
-        // Wait until Metrics is initialized to track the ab test
+        // Wait until Metrics is initialized to track the ab test; the listener is added once,
+        // however often the variables change before that
+        Metrics.OnInitializedEvent -= metrics_on_initialized_listener;
         Metrics.OnInitializedEvent += metrics_on_initialized_listener;
 	}
 

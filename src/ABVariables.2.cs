@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LeanplumSDK;
 
@@ -208,7 +209,7 @@ public class ABVariableArrayBool : ABVariableBase
 	{
 		// A null or empty remote string yields the DefaultValue array itself, the same reference,
 		// so changing the returned array changes the default.
-		string value_string = m_internal_variable.Value;
+		string value_string = m_internal_variable == null ? null : m_internal_variable.Value;
 
 		// Default to the default value
 		bool[] final_value = DefaultValue;
@@ -284,9 +285,10 @@ public class ABVariableArrayFloat : ABVariableBase
 
 		try
 		{
-			// Defaults are formatted with ToString under the current culture, and float.TryParse
-			// reads the remote items under the current culture too.
-			m_internal_variable = Var.Define(name, (string.Join(",", DefaultValue.Select(x => x.ToString()).ToArray())));
+			// Defaults are formatted with ToString under the invariant culture, and float.TryParse
+			// reads the remote items under the invariant culture too, so a comma never ends up
+			// inside a number.
+			m_internal_variable = Var.Define(name, (string.Join(",", DefaultValue.Select(x => x.ToString(CultureInfo.InvariantCulture)).ToArray())));
 			m_internal_variable.ValueChanged += var_value_changed_listener;
 		}
 		catch (Exception)
@@ -313,7 +315,7 @@ public class ABVariableArrayFloat : ABVariableBase
 	// -------------------------------------------------------
 	private float[] parse_values()
 	{
-		string value_string = m_internal_variable.Value;
+		string value_string = m_internal_variable == null ? null : m_internal_variable.Value;
 
 		// Default to the default value
 		float[] final_value = DefaultValue;
@@ -324,9 +326,8 @@ public class ABVariableArrayFloat : ABVariableBase
 			final_value = new float[values.Length];
 			for (int i = 0; i < values.Length; ++i)
 			{
-				// Failed items become 0: with a period decimal separator, "1.5,x,2" gives {1.5, 0,
-				// 2}.
-				if (!float.TryParse(values[i], out final_value[i]))
+				// Failed items become 0: "1.5,x,2" gives {1.5, 0, 2}.
+				if (!float.TryParse(values[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out final_value[i]))
 				{
 					// Skipping due to invalid array data
 				}
@@ -414,7 +415,7 @@ public class ABVariableArrayInt : ABVariableBase
 	// -------------------------------------------------------
 	private int[] parse_values()
 	{
-		string value_string = m_internal_variable.Value;
+		string value_string = m_internal_variable == null ? null : m_internal_variable.Value;
 
 		// Default to the default value
 		int[] final_value = DefaultValue;
@@ -517,7 +518,7 @@ public class ABVariableArrayString : ABVariableBase
 	// -------------------------------------------------------
 	private string[] parse_values()
 	{
-		string value_string = m_internal_variable.Value;
+		string value_string = m_internal_variable == null ? null : m_internal_variable.Value;
 
 		// Default to the default value
 		string[] final_value = DefaultValue;

@@ -371,6 +371,15 @@ public class AdSystemCore : UnityEngine.MonoBehaviour
 	public void enable_test_mode(bool status)
 	{
 		m_test_mode = status;
+
+		//the SDKs were initialized on Awake, so apply test mode to them now
+		if (m_test_mode && m_list_sdks != null)
+		{
+			foreach (AdWrapperBase curr_sdk in m_list_sdks)
+			{
+				curr_sdk.enable_test_mode();
+			}
+		}
 	}
 	
 	private void on_application_quit_event_listener()
@@ -686,7 +695,10 @@ public class AdSystemCore : UnityEngine.MonoBehaviour
 		///	<param name="provider_and_placement">first part of the incentivized id = provider, the last part is the unique incentivized id</param>
 		public void failedToLoadBanner(string provider_and_placement)
 		{
-			m_banner_interface.disable();
+			if (m_banner_interface != null)
+			{
+				m_banner_interface.disable();
+			}
 
 			try_next_banner();
 			
@@ -719,6 +731,11 @@ public class AdSystemCore : UnityEngine.MonoBehaviour
 		///	<param name="provider_and_placement">first part of the incentivized id = provider, the last part is the unique incentivized id</param>
 		public void clickedBanner(string provider_and_placement)
 		{
+			if (banner_clicked_event != null)
+			{
+				banner_clicked_event();
+			}
+
 			track_banner_metrics(provider_and_placement, "Pressed");
 		}
 		
@@ -729,6 +746,11 @@ public class AdSystemCore : UnityEngine.MonoBehaviour
 		public void loadedBanner(string provider_and_placement)
 		{
 			resolve_banner_visibility ();
+
+			if (banner_loaded_event != null)
+			{
+				banner_loaded_event();
+			}
 
 			if(m_banner_shown)
 			{
@@ -1070,18 +1092,19 @@ public class AdSystemCore : UnityEngine.MonoBehaviour
             
             if (success)
             {
+                //get the last located placement id
+                string placement_id = (m_incentivized_provider == null) ? "unknown" : m_incentivized_provider.m_placement_id;
+                //create a reward info object from the amount and provider name 
+                RewardGrantedInfo info = new RewardGrantedInfo(provider_name, amount_int, placement_id);
+
                 //parsed the amount_str as an integer, report
                 if (s_reward_granted_event != null)
                 {
-                    //get the last located placement id
-                    string placement_id = (m_incentivized_provider == null) ? "unknown" : m_incentivized_provider.m_placement_id;
-                    //create a reward info object from the amount and provider name 
-                    RewardGrantedInfo info = new RewardGrantedInfo(provider_name, amount_int, placement_id);
                     //invoke the delegate/action for listeners to use
                     s_reward_granted_event(ref info);
-                    
-                    track_reward_granted_metrics(ref info);
                 }
+
+                track_reward_granted_metrics(ref info);
             }
             else
             {

@@ -10,7 +10,7 @@ public class AdSystemProfileParserJSON
 	{
 		Hashtable raw_data = JSONUtility.decode_json(json_profile_in) as Hashtable;
 
-		if(raw_data.Count != 1)
+		if(raw_data == null || raw_data.Count != 1)
 		{
 			return null;
 		}
@@ -86,6 +86,9 @@ public class AdSystemProfileParserJSON
 				}
 				else if(type == "Banner") {
 					mediation.m_type = AdMediation.ServiceType.Banner;
+				}
+				else if(type == "MoreGames") {
+					mediation.m_type = AdMediation.ServiceType.MoreGames;
 				}
 			}
 			

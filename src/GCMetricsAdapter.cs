@@ -417,8 +417,11 @@ public class GCMetricsAdapter : MetricsAdapterBase
 			string path = SaveDirectory + packet.ID.ToString();
 			File.WriteAllText(path, packet.Json);
 
-			//put packed id on the disk record stack
-			m_packet_ids_on_disk.Add(packet.ID);
+			//put packed id on the disk record stack, unless it was loaded from there
+			if(!m_packet_ids_on_disk.Contains(packet.ID))
+			{
+				m_packet_ids_on_disk.Add(packet.ID);
+			}
 		}
 		catch (Exception e)
 		{

@@ -86,6 +86,11 @@ public sealed class InternalBanner : AdWrapperBase, IBanner, IInputLayer
 		{
 			return true;
 		}
+		// With no enabled banner there is nothing to show, so the next provider is tried
+		if (m_banner_list.Find(x => x.m_is_enabled) == null)
+		{
+			return false;
+		}
 		m_ads_enabled = true;
 
 		// Setup initial banner

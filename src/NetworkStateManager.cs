@@ -162,6 +162,7 @@ public class NetworkStateManager : MonoBehaviour
 			if (!s_in_progress)
 			{
 				s_in_progress = true;
+				s_failures = 0;
 				connect_async(true);
 			}
 
@@ -227,9 +228,9 @@ public class NetworkStateManager : MonoBehaviour
 		string server = GameSettings.get_string(NTP_SERVER_SETTING_KEY);
 		if (string.IsNullOrEmpty(server))
 			server = s_ntp_servers[s_current_index];
+		NetworkObject network_object = new NetworkObject();
 		try
 		{
-			NetworkObject network_object = new NetworkObject();
 			network_object.IsConnectTest = is_connect_test;
 			network_object.Data = new byte[NTP_MESSAGE_SIZE];
 			network_object.Socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
@@ -237,7 +238,7 @@ public class NetworkStateManager : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			on_socket_exception(e);
+			on_socket_exception(e, network_object);
 		}
 	}
 
@@ -268,7 +269,7 @@ public class NetworkStateManager : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			on_socket_exception(e);
+			on_socket_exception(e, async_result.AsyncState as NetworkObject);
 		}
 	}
 
@@ -291,7 +292,7 @@ public class NetworkStateManager : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			on_socket_exception(e);
+			on_socket_exception(e, async_result.AsyncState as NetworkObject);
 		}
 	}
 
@@ -321,15 +322,16 @@ public class NetworkStateManager : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			on_socket_exception(e);
+			on_socket_exception(e, async_result.AsyncState as NetworkObject);
 		}
 	}
 
-    private static void on_socket_exception(Exception e)
+    private static void on_socket_exception(Exception e, NetworkObject network_object)
     {
-        // Every error counts a failure. An unreachable network also marks the game offline and
-        // ends without trying other servers, while any other error moves on to the next server.
-        on_failure();
+        // Every error counts a failure and closes the socket. An unreachable network also marks the
+        // game offline and ends without trying other servers, while any other error moves on to the
+        // next server, as a test or as a query.
+        on_failure(network_object);
 
 		// 10051 .. WSAENETUNREACH
         if (e is SocketException && (e as SocketException).SocketErrorCode == SocketError.NetworkUnreachable)
@@ -342,17 +344,17 @@ public class NetworkStateManager : MonoBehaviour
         else
         {
             Debug.Log("NetworkStateManager::on_socket_exception " + e.ToString());
-            retry();
+            retry(network_object != null && network_object.IsConnectTest);
         }
     }
 
-	private static void retry()
+	private static void retry(bool is_connect_test = false)
 	{
-		// With 23 servers, the 23rd failure in one query ends it through stop().
+		// With 23 servers, the 23rd failure in one query or test ends it through stop().
 		if (s_failures < s_ntp_servers.Length)
 		{
 			s_current_index = wrap(s_current_index + 1, 0, s_ntp_servers.Length - 1);
-			connect_async();
+			connect_async(is_connect_test);
 		}
 		else
 			stop();
@@ -418,12 +420,14 @@ public class NetworkStateManager : MonoBehaviour
 
 	private static IEnumerator poll_data_coroutine()
 	{
-		while (s_ntp_data == null)
+		// Polling ends when stop() runs, whether or not data came.
+		while (s_ntp_data == null && s_in_progress)
 			yield return new WaitForSeconds(POLL_RATE);
 
-		// If the buffer was all zeros, s_network_date is unchanged and listeners receive the
-		// previous date.
-		parse_ntp_data();
+		// If no data came or the buffer was all zeros, s_network_date is unchanged and listeners
+		// receive the previous date.
+		if (s_ntp_data != null)
+			parse_ntp_data();
 
 		if (on_date_set_event != null)
 			on_date_set_event(s_network_date);

@@ -231,7 +231,7 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized
 			}
 
 			// Check our metrics for a delayed incentivized award, so we can show a different message
-			if (current_index == m_heartbeat_warn_index)
+			if (current_index == m_heartbeat_warn_index && m_ad_system_object != null)
 			{
 				m_ad_system_object.SendMessage("delayedIncentivized", get_identity());
 			}
@@ -302,7 +302,9 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized
 
 	private int get_spendable_points(int points)
 	{
-		if (!PlayerPrefs.HasKey(m_lifetime_tapjoy_points_save_key))
+		// Only MethodTwo counts the balance found at the first check as already rewarded; the
+		// other methods reward it.
+		if (s_reward_method == Method.MethodTwo && !PlayerPrefs.HasKey(m_lifetime_tapjoy_points_save_key))
 		{
 			LifeTimeTapjoyPoints = points;
 		}

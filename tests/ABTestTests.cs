@@ -99,6 +99,24 @@ public class ABTestTests
 		Assert.True(ABVariables.get_bool("CoinShopFTUEEnabled"));
 		Assert.IsType<ABVariableBool>(ABVariables.find("CoinShopFTUEEnabled"));
 		Assert.Equal(0, ABVariables.get_int("NoSuchVariable"));
+
+		// Defaults that the service variable can't be defined from are read as they are.
+		Assert.Equal(new[] { "a", null }, new ABVariableArrayString("TestNullItem", new[] { "a", null }).Value);
+		Assert.Null(new ABVariableArrayInt("TestNullInts", null).Value);
+		Assert.Null(new ABVariableArrayFloat("TestNullFloats", null).Value);
+		Assert.Null(new ABVariableArrayBool("TestNullBools", null).Value);
+
+		// A decimal comma in the device's culture doesn't split the defaults.
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			Assert.Equal(new[] { 1.5f, 2f }, new ABVariableArrayFloat("TestCommaFloats", new[] { 1.5f, 2f }).Value);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
@@ -121,7 +139,9 @@ public class ABTestTests
 	{
 		TestGame.fresh_launch();
 		answer("{}");
-		initialized_manager();
+		ABTestManager manager = initialized_manager();
+		manager.set_user_id("user-7");
+		EngineHost.step(0.1f);
 		Metrics.init("advertiser-1");
 
 		List<string> names = new List<string>();
@@ -133,7 +153,7 @@ public class ABTestTests
 			Assert.True(chunk.Length < 1400);
 			names.AddRange(JsonDocument.Parse(chunk).RootElement.EnumerateObject().Select(x => x.Name));
 		}
-		Assert.Equal(ABTestManager.get_all_ab_variable_data().Select(x => x.LeanplumName).OrderBy(x => x), names.Distinct().OrderBy(x => x));
+		Assert.Equal(ABTestManager.get_all_ab_variable_data().Select(x => x.LeanplumName).OrderBy(x => x), names.OrderBy(x => x));
 	}
 
 	[Fact]

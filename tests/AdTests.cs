@@ -53,6 +53,10 @@ public class AdTests
 		Assert.Null(profile.get_mediation("main_banner", AdMediation.ServiceType.Interstitial));
 		Assert.Equal("placeholder-admob-banner", profile.get_provider_info("AdMob")["AdMobID"]);
 		Assert.False(profile.is_provider_active("InMobi"));
+		Assert.NotNull(profile.m_limiter_incentivized);
+
+		profile = AdSystemProfileParserJSON.parse("{\"Test\":[{\"Mediation\":{\"ServiceType\":\"MoreGames\",\"PlacementAlias\":\"more\",\"Providers\":{\"Chartboost\":{\"Priority\":1}}}}]}");
+		Assert.NotNull(profile.get_mediation("more", AdMediation.ServiceType.MoreGames));
 	}
 
 	[Fact]
@@ -80,9 +84,19 @@ public class AdTests
 		output = TestGame.capture(() => { EngineHost.pause(true); EngineHost.pause(false); });
 		Assert.Contains("GCAdMobAndroid.banner_enable(30, 0)", output);
 
+		List<string> events = new List<string>();
+		AdSystemCore.OnBannerLoadedEvent += () => events.Add("loaded");
+		AdSystemCore.OnBannerClickedEvent += () => events.Add("clicked");
+		callback("loadedBanner", "AdMob_admob_banner");
 		callback("clickedBanner", "AdMob_admob_banner");
+		Assert.Equal(new[] { "loaded", "clicked" }, events);
 		Assert.True(tracked("Ads:Banner:FailedToLoad", "AdMob"));
 		Assert.True(tracked("Ads:Banner:Pressed", "AdMob"));
+
+		// A failure that comes after the banner was disabled is only tracked.
+		ads.disable_banner();
+		callback("failedToLoadBanner", "MoPub: mopub_banner");
+		Assert.True(tracked("Ads:Banner:FailedToLoad", "MoPub"));
 	}
 
 	[Fact]
@@ -230,6 +244,8 @@ public class AdTests
 		Assert.Contains("GCAdMobAndroid.init_banner(placeholder-admob-banner)", output);
 		Assert.Contains("GCInMobiAndroid.init_banner(placeholder-inmobi-banner)", output);
 		Assert.Contains("GCMoPubAndroid.init_banner(placeholder-mopub-banner)", output);
+		output = TestGame.capture(() => GameObject.Find("AdSystem").GetComponent<AdSystemCore>().enable_test_mode(true));
+		Assert.Contains("GCInMobiAndroid.enable_test_mode()", output);
 
 		Hashtable ids = (Hashtable)GameSettings.Values["AppIDs"];
 		ids.Remove("AdMobID");
@@ -271,6 +287,12 @@ public class AdTests
 		EngineHost.run_for(31);
 		Assert.Contains(TestGame.tracked_events(), x => x.Key == "Ads:InternalBanner:Pressed");
 		Assert.True(tracked("Ads:Banner:Dismissed", "InternalBanner:"));
+
+		// With no banners left, the internal banner refuses and the cycle ends.
+		AdSystemConfig.AdSDKs.OfType<InternalBanner>().Single().shutdown();
+		ads.enable_banner("main_banner", AdSystemBannerPosition.Top);
+		callback("failedToLoadBanner", "AdMob: admob_banner");
+		callback("failedToLoadBanner", "MoPub: mopub_banner");
 	}
 
 	private static int tapjoy_rewards(TapjoyAdapter.Method method, int points_before_launch)
@@ -293,6 +315,9 @@ public class AdTests
 		Assert.Equal(10, tapjoy_rewards(TapjoyAdapter.Method.MethodOne, 0));
 		Assert.Equal(10, tapjoy_rewards(TapjoyAdapter.Method.MethodTwo, 25));
 		Assert.Equal(10, tapjoy_rewards(TapjoyAdapter.Method.MethodThree, 0));
+		// Under MethodOne, points found at the first check, on launch, are rewarded once.
+		Assert.Equal(10, tapjoy_rewards(TapjoyAdapter.Method.MethodOne, 25));
+		Assert.Equal(35, PlayerPrefs.GetInt("TapjoyAdapter::LifeTimeTapjoyPointsAwarded::advertiser-1"));
 	}
 
 	[Fact]

@@ -57,8 +57,21 @@ public class NetworkTests
 		NetworkStateManager.stop();
 		TestGame.set_static(typeof(NetworkStateManager), "s_currently_connected", false);
 		NetworkStateManager.query_network_date();
+
+		// When no server answers, the last date is raised again once the request ends.
+		TestGame.set_static(typeof(NetworkStateManager), "s_currently_connected", true);
+		GameSettings.Values["NtpServer"] = "127.0.0.2";
+		try
+		{
+			NetworkStateManager.query_network_date();
+			TestGame.run_until(() => dates.Count > 3, 5);
+		}
+		finally
+		{
+			GameSettings.Values["NtpServer"] = "127.0.0.1";
+		}
 		NetworkStateManager.on_date_set_event -= dates.Add;
-		Assert.Equal(new[] { dates[0], dates[0], dates[0] }, dates);
+		Assert.Equal(new[] { dates[0], dates[0], dates[0], dates[0] }, dates);
 	}
 
 	[Fact]

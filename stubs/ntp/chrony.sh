@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts (start) or stops (stop) the chrony NTP server that the settings' NtpServer points at.
 # start installs chrony when it is missing and starts it when no chronyd runs; stop ends only the
-# chronyd that start began, by its pid.
+# chronyd that start began, by its pid, and waits until it has exited.
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 run=${NTP_RUN_DIR:-/tmp/game-ntp}
@@ -22,7 +22,10 @@ start)
 	;;
 stop)
 	if [ -f "$run/started.pid" ]; then
-		kill "$(cat "$run/started.pid")" 2>/dev/null || true
+		pid=$(cat "$run/started.pid")
+		kill "$pid" 2>/dev/null || true
+		# a start right after this must not take the exiting chronyd for a running one
+		for _ in $(seq 50); do kill -0 "$pid" 2>/dev/null || break; sleep 0.1; done
 		rm -f "$run/started.pid"
 	fi
 	;;
