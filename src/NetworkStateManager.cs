@@ -344,7 +344,7 @@ public class NetworkStateManager : MonoBehaviour
         else
         {
             Debug.Log("NetworkStateManager::on_socket_exception " + e.ToString());
-            retry(network_object != null && network_object.IsConnectTest);
+            retry(network_object.IsConnectTest);
         }
     }
 
