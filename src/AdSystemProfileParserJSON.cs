@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 public class AdSystemProfileParserJSON
 {
-	private static Dictionary<string, int> bp; 
-
 	public static AdSystemProfile parse(string json_profile_in)
 	{
 		Hashtable raw_data = JSONUtility.decode_json(json_profile_in) as Hashtable;

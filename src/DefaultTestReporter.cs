@@ -21,12 +21,12 @@ public class DefaultTestReporter : UnitTest.TestReporter
 	{
         if (error != null)
         {
-            string clean_name = string.Empty;
+            string description = string.Empty;
 
             if (error.GetType() == typeof(UnitTest.TestException))
             {
                 UnitTest.TestException test_exception = error as UnitTest.TestException;
-                clean_name = test_exception.Description;
+                description = test_exception.Description;
             }
         }
 	}

@@ -92,7 +92,7 @@ public class GCMetricsServerCall : GCServerCall
 			{
 				ServerCode = (ServerErrorCodes)Enum.Parse(typeof(ServerErrorCodes), error_code.ToString());
 			}
-			catch (Exception e1)
+			catch (Exception)
 			{
 				Status = StatusCode.FailDontRetry;
 				call_finished();
@@ -135,7 +135,7 @@ public class GCMetricsServerCall : GCServerCall
 			{
 				returned_packet_id = Convert.ToInt64(response_data[PACKET_ID_KEY]);
 			}
-			catch(Exception e2)
+			catch(Exception)
 			{
 				Status = StatusCode.FailDontRetry;
 				call_finished();

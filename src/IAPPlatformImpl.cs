@@ -130,22 +130,22 @@ public abstract class IAPPlatformImpl<T> : IIAPPlatform where T : TransactionInf
 
 	protected void validation_action_completed(object obj)
 	{
-		IAPReceiptValidator iss = (obj as IAPReceiptValidator);
+		IAPReceiptValidator validator = (obj as IAPReceiptValidator);
 
 		#region Metrics
 		Dictionary<string, string> receipt_metrics = new Dictionary<string, string>()
 		{
-			{ "Price", iss.TransactionInfo.Offer.PriceInLocalCurrency.ToString() },
-			{ "CurrencyCode", iss.TransactionInfo.Offer.CurrencyCode },
-			{ "USDPrice", iss.TransactionInfo.Offer.USDPrice },
-			{ "Valid", iss.Valid.ToString() },
-			{ "ReturnCode", iss.ServerCode.ToString() },
-			{ "Offer", iss.TransactionInfo.Offer.Name }
+			{ "Price", validator.TransactionInfo.Offer.PriceInLocalCurrency.ToString() },
+			{ "CurrencyCode", validator.TransactionInfo.Offer.CurrencyCode },
+			{ "USDPrice", validator.TransactionInfo.Offer.USDPrice },
+			{ "Valid", validator.Valid.ToString() },
+			{ "ReturnCode", validator.ServerCode.ToString() },
+			{ "Offer", validator.TransactionInfo.Offer.Name }
 		};
 
-		if(iss.TransactionInfo.AdditionalMetrics != null)
+		if(validator.TransactionInfo.AdditionalMetrics != null)
 		{
-			foreach(KeyValuePair<string, string> pair in iss.TransactionInfo.AdditionalMetrics)
+			foreach(KeyValuePair<string, string> pair in validator.TransactionInfo.AdditionalMetrics)
 			{
 				if(receipt_metrics.ContainsKey(pair.Key))
 				{
@@ -161,18 +161,18 @@ public abstract class IAPPlatformImpl<T> : IIAPPlatform where T : TransactionInf
 		#endregion
 
 		#region Appsflyer
-		if(iss.Valid)
+		if(validator.Valid)
 		{
-			AppsFlyer.track_purchase(iss.TransactionInfo.Offer.USDPrice);
+			AppsFlyer.track_purchase(validator.TransactionInfo.Offer.USDPrice);
 		}
 		#endregion
 
 		#region User Attributes
-		if(!iss.Valid)
+		if(!validator.Valid)
 		{
 			Dictionary<string, object> user_attributes = new Dictionary<string, object>()
 			{
-				{ "Cheater", iss.ServerCode.ToString() }
+				{ "Cheater", validator.ServerCode.ToString() }
 			};
 
 			ABTestManager.Instance.set_user_attributes(user_attributes);
