@@ -1110,7 +1110,7 @@ public class ABVariables
     }
     public static string get_shop_value_string( string currency_key, string tier_key, string variable_name )
     {
-        var _result = (string)null;
+        string _result = null;
         try
         {
             _result = ((SHOP_VARIABLES.Value[currency_key] 
@@ -1127,7 +1127,7 @@ public class ABVariables
     }
     private static object get_shop_value( string currency_key, string tier_key, string variable_name )
     {
-        var _result = (object)null;             
+        object _result = null;             
         try
         {
             _result = ((SHOP_VARIABLES.Value[currency_key] 

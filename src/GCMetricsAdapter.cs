@@ -128,7 +128,7 @@ public class GCMetricsAdapter : MetricsAdapterBase
 		long event_counter = 0;
 		if(long.TryParse(event_counter_record_str,out event_counter))
 		{
-			m_event_counter = (long)event_counter;	
+			m_event_counter = event_counter;	
 		}
 		else
 		{
@@ -171,8 +171,7 @@ public class GCMetricsAdapter : MetricsAdapterBase
 		{
 			sb.Length -= separator.Length;
 		}
-		string combined_list = sb.ToString();
-		return combined_list;
+		return sb.ToString();
 	}
 	
 	private void save()
@@ -286,8 +285,7 @@ public class GCMetricsAdapter : MetricsAdapterBase
 			}
 		}
 		m_full_event_name_builder.Append(event_data.EventName);
-		string full_event_name = m_full_event_name_builder.ToString();
-		m_reusable_event_json_object["name"] = full_event_name;
+		m_reusable_event_json_object["name"] = m_full_event_name_builder.ToString();
 	}
 	
 	private void process_event_value(MetricEventData event_data)
@@ -295,8 +293,7 @@ public class GCMetricsAdapter : MetricsAdapterBase
 		if(!event_data.HasEventValue)
 			return;
 		
-		string event_val = event_data.ValueToString;
-		m_reusable_event_json_object["event_value"] = event_val;
+		m_reusable_event_json_object["event_value"] = event_data.ValueToString;
 	}
 	
 	private void process_global_and_additional_data(MetricEventData event_data)

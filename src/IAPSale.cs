@@ -73,14 +73,12 @@ public abstract class IAPSale : MonoBehaviour, IIAPSale
 		List<IAPOffer> dis = (from x in this.m_sales_to_disable select IAPManager.Instance.get_offer_by_name(x)).ToList();
 		if(dis.Contains(null))
 		{
-			int index = dis.IndexOf(null);
 			return false;
 		}
 
 		List<IAPOffer> en = (from x in this.m_sales_to_enable select IAPManager.Instance.get_offer_by_name(x)).ToList();
 		if(en.Contains(null))
 		{
-			int index = en.IndexOf(null);
 			return false;
 		}
 

@@ -223,7 +223,7 @@ public sealed class InternalBanner : AdWrapperBase, IBanner, IInputLayer
 		m_normalized_true_height = (BANNER_HEIGHT + BANNER_SEPARATION) / (ATLAS_HEIGHT - 1);
 
 		m_display_rect.width = Screen.width;
-		m_display_rect.height = ((float)BANNER_HEIGHT / BANNER_WIDTH) * Screen.width;
+		m_display_rect.height = (BANNER_HEIGHT / BANNER_WIDTH) * Screen.width;
 		m_display_rect.x = 0;
 
 		m_source_rect = new Rect();
@@ -270,7 +270,7 @@ public sealed class InternalBanner : AdWrapperBase, IBanner, IInputLayer
 
 		Rect display_rect = new Rect();
 		display_rect.width = Screen.width;
-		display_rect.height = ((float)BANNER_HEIGHT / BANNER_WIDTH) * Screen.width;
+		display_rect.height = (BANNER_HEIGHT / BANNER_WIDTH) * Screen.width;
 		display_rect.x = 0;
 
 		while (true)
