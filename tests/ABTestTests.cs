@@ -27,7 +27,7 @@ public class ABTestTests
 	}
 
 	[Fact]
-	public void J11_the_service_starts_once_with_the_core_attributes_kept_from_the_first_launch()
+	public void The_service_starts_once_with_the_core_attributes_kept_from_the_first_launch()
 	{
 		TestGame.fresh_launch();
 		answer("{}");
@@ -76,7 +76,7 @@ public class ABTestTests
 	}
 
 	[Fact]
-	public void J12_remote_values_are_read_through_their_wrappers_with_fallbacks()
+	public void Remote_values_are_read_through_their_wrappers_with_fallbacks()
 	{
 		ABVariableArrayFloat test_floats = s_test_floats; // defined before the service answers, as the game's are
 		TestGame.fresh_launch();
@@ -120,7 +120,7 @@ public class ABTestTests
 	}
 
 	[Fact]
-	public void J13_disabled_events_are_read_before_downloads_finish()
+	public void Disabled_events_are_read_before_downloads_finish()
 	{
 		TestGame.fresh_launch();
 		answer("{\"DisabledMetricEvents\": \"a,,b, c\"}");
@@ -135,7 +135,7 @@ public class ABTestTests
 	}
 
 	[Fact]
-	public void J13_changed_variables_are_reported_in_chunks_once_metrics_start()
+	public void Changed_variables_are_reported_in_chunks_once_metrics_start()
 	{
 		TestGame.fresh_launch();
 		answer("{}");

@@ -36,7 +36,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J1_profiles_load_by_name_and_parse_mediations_providers_and_ids()
+	public void Profiles_load_by_name_and_parse_mediations_providers_and_ids()
 	{
 		AdSystemCore ads = start_ads(true);
 		Assert.False(ads.request_profile("NoSuchProfile"));
@@ -60,7 +60,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J2_banners_fall_to_the_next_priority_and_come_back_after_an_interstitial()
+	public void Banners_fall_to_the_next_priority_and_come_back_after_an_interstitial()
 	{
 		AdSystemCore ads = start_ads(false);
 		string output = TestGame.capture(() =>
@@ -100,7 +100,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J3_interstitials_cycle_on_failure_and_report_their_events()
+	public void Interstitials_cycle_on_failure_and_report_their_events()
 	{
 		AdSystemCore ads = start_ads(true);
 		List<string> events = new List<string>();
@@ -125,7 +125,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J4_incentivized_ads_cycle_grant_rewards_and_pass_pauses_to_the_sdk()
+	public void Incentivized_ads_cycle_grant_rewards_and_pass_pauses_to_the_sdk()
 	{
 		AdSystemCore ads = start_ads(true);
 		List<string> events = new List<string>();
@@ -158,7 +158,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J5_quit_game_waits_for_the_exit_interstitial_or_five_seconds()
+	public void Quit_game_waits_for_the_exit_interstitial_or_five_seconds()
 	{
 		AdSystemCore ads = start_ads(false);
 		ads.quit_game();
@@ -200,7 +200,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J6_limiters_decide_which_requests_are_served()
+	public void Limiters_decide_which_requests_are_served()
 	{
 		TestGame.fresh_launch();
 		string mediation = "{{\"Mediation\":{{\"ServiceType\":\"Interstitial\",\"PlacementAlias\":\"{0}\",\"Limiter\":[{1}],\"Providers\":{{\"MoPub\":{{\"Priority\":1}}}}}}}}";
@@ -222,7 +222,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J7_platform_requests_reach_the_named_sdk_with_the_current_placement()
+	public void Platform_requests_reach_the_named_sdk_with_the_current_placement()
 	{
 		AdSystemCore ads = start_ads(true);
 		ads.enable_banner("main_banner", AdSystemBannerPosition.Bottom);
@@ -238,7 +238,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J8_adapters_call_their_sdks_only_on_a_device_and_with_their_ids()
+	public void Adapters_call_their_sdks_only_on_a_device_and_with_their_ids()
 	{
 		string output = TestGame.capture(() => start_ads(true));
 		Assert.Contains("GCAdMobAndroid.init_banner(placeholder-admob-banner)", output);
@@ -266,7 +266,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J9_a_tap_on_the_internal_banner_opens_its_apps_store_page()
+	public void A_tap_on_the_internal_banner_opens_its_apps_store_page()
 	{
 		AdSystemCore ads = start_ads(true);
 		List<AppType> touched = new List<AppType>();
@@ -310,7 +310,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void J10_tapjoy_points_become_one_reward_under_each_method()
+	public void Tapjoy_points_become_one_reward_under_each_method()
 	{
 		Assert.Equal(10, tapjoy_rewards(TapjoyAdapter.Method.MethodOne, 0));
 		Assert.Equal(10, tapjoy_rewards(TapjoyAdapter.Method.MethodTwo, 25));

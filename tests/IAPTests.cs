@@ -64,7 +64,7 @@ public class IAPTests
 	}
 
 	[Fact]
-	public void J15_unpaid_purchases_fail_with_the_stores_reason()
+	public void Unpaid_purchases_fail_with_the_stores_reason()
 	{
 		IIAPPlatform platform = start_store(new GoogleIABStore());
 		EngineHost.run_for(0.5f);
@@ -82,7 +82,7 @@ public class IAPTests
 	}
 
 	[Fact]
-	public void J15_one_purchase_at_a_time_and_only_when_ready()
+	public void One_purchase_at_a_time_and_only_when_ready()
 	{
 		PaidGoogleStore store = new PaidGoogleStore { m_hold_purchases = true };
 		IIAPPlatform platform = start_store(store);
@@ -102,7 +102,7 @@ public class IAPTests
 	}
 
 	[Fact]
-	public void J15_paid_inventory_restores_and_consumes_then_a_purchase_completes()
+	public void Paid_inventory_restores_and_consumes_then_a_purchase_completes()
 	{
 		PaidGoogleStore store = new PaidGoogleStore();
 		store.m_owned.Add(PaidGoogleStore.purchase_of(STARTER_PACK));
@@ -142,7 +142,7 @@ public class IAPTests
 	}
 
 	[Fact]
-	public void J16_the_store_server_refuses_the_receipt_and_the_player_is_marked()
+	public void The_store_server_refuses_the_receipt_and_the_player_is_marked()
 	{
 		TestGame.fresh_launch();
 		TestGame.start_game_server();
@@ -172,7 +172,7 @@ public class IAPTests
 	}
 
 	[Fact]
-	public void J16_a_refused_purchase_is_tracked_and_sets_the_cheater_attribute()
+	public void A_refused_purchase_is_tracked_and_sets_the_cheater_attribute()
 	{
 		start_store(new PaidGoogleStore());
 		EngineHost.run_for(0.5f);
@@ -207,7 +207,7 @@ public class IAPTests
 	}
 
 	[Fact]
-	public void J17_a_sale_switches_offers_and_refuses_unknown_or_overlapping_names()
+	public void A_sale_switches_offers_and_refuses_unknown_or_overlapping_names()
 	{
 		TestGame.fresh_launch();
 		IAPOffer regular = IAPManager.Instance.get_offer_by_name("PrimaryCurrencyTier1");

@@ -31,7 +31,7 @@ public class MetricsTests
 	}
 
 	[Fact]
-	public void J14_ten_events_make_a_packet_that_a_pause_writes_to_disk()
+	public void Ten_events_make_a_packet_that_a_pause_writes_to_disk()
 	{
 		launch_with_metrics(true, false);
 		Metrics.Instance.GlobalEventData["level"] = "3";
@@ -64,7 +64,7 @@ public class MetricsTests
 	}
 
 	[Fact]
-	public void J14_packets_on_disk_go_to_the_server_after_the_next_launch()
+	public void Packets_on_disk_go_to_the_server_after_the_next_launch()
 	{
 		TestGame.start_game_server();
 		launch_with_metrics(true, false);

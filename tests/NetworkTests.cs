@@ -21,7 +21,7 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void J18_connectivity_is_reported_after_the_test_interval_and_checked_on_resume()
+	public void Connectivity_is_reported_after_the_test_interval_and_checked_on_resume()
 	{
 		TestGame.fresh_launch();
 		List<bool> reports = new List<bool>();
@@ -39,7 +39,7 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void J19_the_network_date_is_the_servers_utc_date_and_is_raised_again_when_busy_or_offline()
+	public void The_network_date_is_the_servers_utc_date_and_is_raised_again_when_busy_or_offline()
 	{
 		TestGame.fresh_launch();
 		connect();
@@ -75,7 +75,7 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void J20_network_time_accepts_only_later_dates_projects_them_and_saves_them()
+	public void Network_time_accepts_only_later_dates_projects_them_and_saves_them()
 	{
 		TestGame.fresh_launch();
 		DateTime saved = DateTime.UtcNow.AddDays(1);

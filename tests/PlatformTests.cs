@@ -19,7 +19,7 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void J21_sessions_count_across_launches_and_a_resume_can_stay_in_the_session()
+	public void Sessions_count_across_launches_and_a_resume_can_stay_in_the_session()
 	{
 		TestGame.fresh_launch();
 		Assert.Equal(1, SessionManager.get_num_sessions_played());
@@ -42,7 +42,7 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void J22_coroutines_run_per_owner_and_name_on_a_growing_pool()
+	public void Coroutines_run_per_owner_and_name_on_a_growing_pool()
 	{
 		TestGame.fresh_launch();
 		List<string> log = new List<string>();
@@ -70,7 +70,7 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void J23_url_data_gives_the_current_platforms_url_and_package()
+	public void Url_data_gives_the_current_platforms_url_and_package()
 	{
 		TestGame.fresh_launch();
 		Assert.Equal("com.example.prizeclawtwo", URLData.Instance.get_package_by_app_type(AppType.PrizeClawTwo));
@@ -78,7 +78,7 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void J24_android_helpers_call_the_device_plugins()
+	public void Android_helpers_call_the_device_plugins()
 	{
 		TestGame.fresh_launch();
 		string output = TestGame.capture(() =>
@@ -101,12 +101,12 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void J25_test_exception_keeps_the_asserts_frame_and_the_reporter_reads_it()
+	public void Test_exception_keeps_the_asserts_frame_and_the_reporter_reads_it()
 	{
 		UnitTest.TestException error = null;
 		Action the_test = () => { error = new FailingCheck().assert_true(false); };
 		the_test();
-		Assert.Contains("J25_test_exception", error.StackFrame.GetMethod().Name);
+		Assert.Contains("Test_exception", error.StackFrame.GetMethod().Name);
 
 		DefaultTestReporter reporter = new DefaultTestReporter();
 		Assert.False(reporter.run(() => throw error));
