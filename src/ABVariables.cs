@@ -370,7 +370,7 @@ public class ABVariables
         TAPJOY_GAMIFICATION_ENABLED             = new ABVariableBool("TapjoyGamificationEnabled", TAPJOY_GAMIFICATION_ENABLED_DEFAULT);                                                                        
         TAPJOY_UNCOMMON_REWARD_THRESHOLD        = new ABVariableInt("TapjoyUncommonRewardThreshold", TAPJOY_UNCOMMON_REWARD_THRESHOLD_DEFAULT, 1);                                                         
         TAPJOY_RARE_REWARD_THRESHOLD            = new ABVariableInt("TapjoyRareRewardThreshold", 900, 1);                                                                                                       
-        TAPJOY_DOZER_DOLLAR_REWARD_AMOUNT       = new ABVariableInt("TapjoyDozerDollarRewardAmount", 5, 1);                                                                                                     
+        TAPJOY_DOZER_DOLLAR_REWARD_AMOUNT       = new ABVariableInt("TapjoyDozerDollarRewardAmount", TAPJOY_REWARD_AMOUNT_DEFAULT, 1);                                                                          
 
         // IMPULSE AB TESTS
         IMPULSE_SAVE_SYSTEM_TYPE        = new ABVariableString("ImpulseSaveSystemType", "disabled");                                                                
