@@ -388,8 +388,11 @@ public class GCMetricsAdapter : MetricsAdapterBase
 
 	private void write_json_packet_to_disk(IdJsonPair packet)
 	{
+		//a packet loaded from disk is written over in place, so it needs no room of its own
+		bool is_on_disk = m_packet_ids_on_disk.Contains(packet.ID);
+
 		//remove old files if necessary
-		int max_delete = m_packet_ids_on_disk.Count - MAX_PACKETS_ON_DISK + 1;
+		int max_delete = m_packet_ids_on_disk.Count - MAX_PACKETS_ON_DISK + (is_on_disk ? 0 : 1);
 		for(int i=0;i<max_delete;i++)
 		{
 			try
